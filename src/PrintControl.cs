@@ -239,6 +239,11 @@ namespace ObteRio.Print
 
         public void FillControlWithData(DataSet DSFilledModel)
         {
+            this.doc.LoadXml(DSFilledModel.GetXml());
+            this.btnPageSetting.Enabled = true;
+            this.btnPreview.Enabled = true;
+            this.btnPrint.Enabled = true;
+            this.BtnOutput.Enabled = true;
         }
 
         public void SettingPrinter()
@@ -398,7 +403,7 @@ namespace ObteRio.Print
                                                 // the table can hold it. If it cannot fit, the page
                                                 // is forced to continue so it prints on the next
                                                 // page.
-                                                if (num8 <= num9 - num3)
+                                                if (num7 <= num9 - num3)
                                                 {
                                                     flag3 = true;
                                                 }

@@ -52,9 +52,9 @@ namespace ObteRio.Print
                 height = int.Parse(tr.Attributes["height"].InnerText);
             }
 
-            // Rows that fit are estimated from the first row's height, e.g. 300 / 30 = 10 rows;
-            // Convert.ToInt32 rounds to nearest, so 315 / 30 gives 10 and 345 / 30 gives 12.
-            TRcount = Convert.ToInt32(TableHeight / height );
+            // Rows that fit are estimated from the first row's height, whole rows only, e.g.
+            // 300 / 30 = 10 rows and 345 / 30 gives 11.
+            TRcount = (int)(TableHeight / height );
 
             for (int i = 0; i < TRcount; i++)
             {
@@ -118,11 +118,11 @@ namespace ObteRio.Print
             Pen pen = new Pen(Color.FromName(table.Attributes["bordercolor"].InnerText), float.Parse(table.Attributes["border"].InnerText));
 
             int length = 0;
-            // The top line's length is the sum of the first row's cell widths; a "Default" width
-            // here would fail int.Parse.
+            // The top line's length is the sum of the first row's cell widths, "Default" being 120
+            // as in DrawTR.
             foreach (XmlNode td in table.FirstChild)
             {
-                length += int.Parse(td.Attributes["width"].InnerText);
+                length += td.Attributes["width"].InnerText == "Default" ? 120 : int.Parse(td.Attributes["width"].InnerText);
             }
 
             int x = int.Parse(table.Attributes["x"].InnerText);
@@ -253,9 +253,9 @@ namespace ObteRio.Print
                     case "center":
                         sf.LineAlignment = StringAlignment.Center;
                         break;
-                    case "top":
-                        // "top" maps to Far, which places the text at the bottom of the cell, and
-                        // any other value maps to Near.
+                    case "bottom":
+                        // "bottom" maps to Far, the bottom of the cell, and any other value, "top"
+                        // among them, maps to Near.
                         sf.LineAlignment = StringAlignment.Far;
                         break;
                     default:

@@ -84,10 +84,9 @@ namespace ObteRio.Print
                     case "center":
                         format.LineAlignment = StringAlignment.Center;
                         break;
-                    // "top" maps to Far, which puts text at the bottom of its layout box, and
-                    // other values map to Near, at the top; layouts in existing templates depend
-                    // on this mapping.
-                    case "top":
+                    // "bottom" maps to Far, the bottom of its layout box, and other values, "top"
+                    // among them, map to Near, at the top.
+                    case "bottom":
                         format.LineAlignment = StringAlignment.Far;
                         break;
                     default:
@@ -95,8 +94,7 @@ namespace ObteRio.Print
                         break;
                 }
             }
-            // Font size must be a whole number, so a value like "10.5" throws in int.Parse.
-            Font font = new Font(fontName, (float)int.Parse(fontSize), fontStyle);
+            Font font = new Font(fontName, float.Parse(fontSize), fontStyle);
             // An unknown colour name gives an empty Color with zero alpha, which draws invisible
             // text.
             Brush brush = new SolidBrush(Color.FromName(fontColor));
