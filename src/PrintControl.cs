@@ -645,7 +645,9 @@ namespace ObteRio.Print
                     }
                     catch (Exception ex)
                     {
+                        // A failing section cancels the job rather than printing on without it.
                         this.label1.Text = ex.Message;
+                        ev.Cancel = true;
                     }
                 }
                 if (this.HasPageNum)
@@ -655,6 +657,8 @@ namespace ObteRio.Print
                     // The page number is placed about 30 units left of the margin centre and 60
                     // units above the bottom of the page.
                     g.DrawString("PAGE: " + Pages.ToString(), font, brush, (float)(ev.MarginBounds.Width / 2 + ev.MarginBounds.Left - 30), (float)(ev.PageBounds.Height - 60));
+                    font.Dispose();
+                    brush.Dispose();
                 }
                 // The counter only advances when another page follows, so after the last page it
                 // holds the final page number.
@@ -764,6 +768,7 @@ namespace ObteRio.Print
         {
             Pages = 1;
             this.TableNotEnd = true;
+            Table.count = 0;
         }
 
         /// <summary>

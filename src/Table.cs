@@ -31,7 +31,7 @@ namespace ObteRio.Print
             if (float.Parse(table.Attributes["border"].InnerText) == 0)
                 pen = null;
 
-            if (pen != null)
+            if (pen != null && table.FirstChild != null)
             {
                 DrawTopLine(g, table, LocationY);
             }
@@ -87,6 +87,8 @@ namespace ObteRio.Print
                     break;
             }
 
+            if (pen != null)
+                pen.Dispose();
             x1 = x;
 
             //如果还有剩下的行
@@ -127,6 +129,7 @@ namespace ObteRio.Print
 
             int x = int.Parse(table.Attributes["x"].InnerText);
             g.DrawLine(pen, x, Y, x + length, Y);
+            pen.Dispose();
         }
 
         //画一行，逐个单元格迭代
@@ -276,6 +279,9 @@ namespace ObteRio.Print
             RectangleF rect = new RectangleF(x, y, width, height);
 
             g.DrawString(td.InnerText, font, fontbrush, rect, sf);
+            font.Dispose();
+            fontbrush.Dispose();
+            sf.Dispose();
         }
 
     }

@@ -99,6 +99,9 @@ namespace ObteRio.Print
             // text.
             Brush brush = new SolidBrush(Color.FromName(fontColor));
             g.DrawString(content, font, brush, float.Parse(text.Attributes["x"].InnerText), float.Parse(text.Attributes["y"].InnerText) + LocationY, format);
+            font.Dispose();
+            brush.Dispose();
+            format.Dispose();
         }
     }
 }

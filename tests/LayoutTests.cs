@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using Xunit;
 
@@ -48,6 +49,15 @@ namespace ObteRio.Print.Tests
             PrintControl control = Load(Template(fontsize, "", "60", width, "60"));
             control.label1.Text = "";
             Render(control);
+            Assert.Equal("", control.label1.Text);
+        }
+
+        [Fact]
+        public void TableWithoutRowsIsDrawnEmpty()
+        {
+            PrintControl control = Load(Regex.Replace(Template("12", "", "60", "100", "60"), "<tr.*</tr>", ""));
+            control.label1.Text = "";
+            Assert.Single(Render(control));
             Assert.Equal("", control.label1.Text);
         }
 

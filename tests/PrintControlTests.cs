@@ -59,8 +59,16 @@ namespace ObteRio.Print.Tests
             PrintControl control = Load(Example);
             control.label1.Text = "";
             Assert.NotEqual(0, Closing(control.btnPreview.PerformClick));
-            Assert.Equal(2, Render(control).Length);
+            Bitmap[] pages = Render(control);
+            Assert.Equal(2, pages.Length);
             Assert.Equal("", control.label1.Text);
+
+            // A weight that can't be summed cancels the job on the table's first page
+            PrintControl broken = Load(Example.Replace(">3kg<", "><"));
+            broken.label1.Text = "";
+            Assert.Single(Render(broken));
+            Assert.NotEqual("", broken.label1.Text);
+            Assert.True(Same(pages[0], Render(control)[0]));
         }
 
         [Theory]
