@@ -277,43 +277,41 @@ namespace ObteRio.Print
 
         /// <summary>
         /// Lays out one page in order: the report head (first page only), then the page head, the
-        /// table, the page end, and the report end on the last page. num is the report head height,
-        /// num2 the page head, num5 the page height, num6 the table height, num7 the report end and
-        /// num8 the page end.
+        /// table, the page end, and the report end on the last page.
         /// </summary>
         private void pd_PrintPage(object sender, PrintPageEventArgs ev)
         {
             Graphics g = ev.Graphics;
-            bool flag = false;
+            bool hasMorePages = false;
             PrintElement printElement = null;
-            float num = 0f;
-            float num2 = 0f;
-            float num3 = 0f;
-            float num4 = 0f;
-            float num5 = 0f;
-            float num6 = 0f;
-            float num7 = 0f;
-            float num8 = 0f;
-            bool flag2 = false;
-            bool flag3 = false;
-            float num9 = 0f;
-            int num10 = 0;
-            int count2 = 0;
-            decimal num11 = 0m;
-            decimal number = 0m;
-            bool flag4 = false;
-            int num12 = 0;
-            int num13 = 0;
-            string text = "";
-            string text2 = "";
-            string[] array = null;
+            float reportHeadHeight = 0f;
+            float pageHeadHeight = 0f;
+            float tableHeight = 0f;
+            float locationY = 0f;
+            float pageHeight = 0f;
+            float templateTableHeight = 0f;
+            float reportEndHeight = 0f;
+            float pageEndHeight = 0f;
+            bool printReportHead = false;
+            bool reportEndFits = false;
+            float availableHeight = 0f;
+            int firstRowIndex = 0;
+            int endRowIndex = 0;
+            decimal total = 0m;
+            decimal rowValue = 0m;
+            bool rowMatches = false;
+            int totalColumnIndex = 0;
+            int operatorColumnIndex = 0;
+            string totalType = "";
+            string totalOperator = "";
+            string[] operateValues = null;
             // The reporttable y attribute is taken as the full usable page height. For example,
             // 1000 minus a report head of 100, a page head of 50 and a page end of 40 leaves 810
             // for the table.
-            num5 = (float)Convert.ToInt32(this.doc["root"]["reporttable"].Attributes["y"].InnerText.Trim());
-            foreach (XmlNode xmlNode in this.doc["root"]["reporttable"].ChildNodes)
+            pageHeight = (float)Convert.ToInt32(this.doc["root"]["reporttable"].Attributes["y"].InnerText.Trim());
+            foreach (XmlNode sectionNode in this.doc["root"]["reporttable"].ChildNodes)
             {
-                string name = xmlNode.Name;
+                string name = sectionNode.Name;
                 if (name != null)
                 {
                     if (!(name == "ReportHead"))
@@ -326,46 +324,46 @@ namespace ObteRio.Print
                                 {
                                     if (name == "PageEnd")
                                     {
-                                        num8 = (float)Convert.ToInt32(xmlNode.Attributes["y"].InnerText.Trim());
+                                        pageEndHeight = (float)Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
                                     }
                                 }
                                 else
                                 {
-                                    num7 = (float)Convert.ToInt32(xmlNode.Attributes["y"].InnerText.Trim());
+                                    reportEndHeight = (float)Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
                                 }
                             }
                             else if (this.TableNotEnd)
                             {
-                                num6 = (float)Convert.ToInt32(xmlNode.Attributes["y"].InnerText.Trim());
+                                templateTableHeight = (float)Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
                             }
                             else
                             {
-                                num6 = 0f;
+                                templateTableHeight = 0f;
                             }
                         }
                         else
                         {
-                            num2 = (float)Convert.ToInt32(xmlNode.Attributes["y"].InnerText.Trim());
+                            pageHeadHeight = (float)Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
                         }
                     }
                     else if (Pages == 1)
                     {
-                        num = (float)Convert.ToInt32(xmlNode.Attributes["y"].InnerText.Trim());
-                        flag2 = true;
+                        reportHeadHeight = (float)Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
+                        printReportHead = true;
                     }
                     else
                     {
-                        num = 0f;
+                        reportHeadHeight = 0f;
                     }
                 }
             }
             // With no room left for the table, nothing is drawn and HasMorePages stays false, so
             // printing stops after a message.
-            if (num + num2 + num8 >= num5)
+            if (reportHeadHeight + pageHeadHeight + pageEndHeight >= pageHeight)
             {
                 MessageBox.Show("模板设定错误,页头,页尾和报表头高度和已经大于页面高度!");
             }
-            else if (num7 + num2 + num8 >= num5)
+            else if (reportEndHeight + pageHeadHeight + pageEndHeight >= pageHeight)
             {
                 MessageBox.Show("模板设定错误,页头,页尾和报表尾高度和已经大于页面高度!");
             }
@@ -373,20 +371,20 @@ namespace ObteRio.Print
             {
                 // The height the table may use on this page; the table is capped at the smaller of
                 // this and its own template height.
-                num9 = num5 - num - num2 - num8;
-                if (num9 >= num6)
+                availableHeight = pageHeight - reportHeadHeight - pageHeadHeight - pageEndHeight;
+                if (availableHeight >= templateTableHeight)
                 {
-                    num3 = num6;
+                    tableHeight = templateTableHeight;
                 }
                 else
                 {
-                    num3 = num9;
+                    tableHeight = availableHeight;
                 }
-                foreach (XmlNode xmlNode2 in this.doc["root"]["reporttable"].ChildNodes)
+                foreach (XmlNode sectionNode in this.doc["root"]["reporttable"].ChildNodes)
                 {
                     try
                     {
-                        string name = xmlNode2.Name;
+                        string name = sectionNode.Name;
                         if (name != null)
                         {
                             if (!(name == "ReportHead"))
@@ -403,39 +401,39 @@ namespace ObteRio.Print
                                                 // the table can hold it. If it cannot fit, the page
                                                 // is forced to continue so it prints on the next
                                                 // page.
-                                                if (num7 <= num9 - num3)
+                                                if (reportEndHeight <= availableHeight - tableHeight)
                                                 {
-                                                    flag3 = true;
+                                                    reportEndFits = true;
                                                 }
-                                                if (flag3 && !flag)
+                                                if (reportEndFits && !hasMorePages)
                                                 {
                                                     // The report end goes directly under the table
                                                     // block, offset by the page end height.
-                                                    num4 = num + num2 + num3 + num8;
-                                                    foreach (XmlNode xmlNode3 in xmlNode2.ChildNodes)
+                                                    locationY = reportHeadHeight + pageHeadHeight + tableHeight + pageEndHeight;
+                                                    foreach (XmlNode reportEndNode in sectionNode.ChildNodes)
                                                     {
-                                                        printElement = new Text(xmlNode3);
-                                                        if (xmlNode3.Attributes["totalflag"] == null)
+                                                        printElement = new Text(reportEndNode);
+                                                        if (reportEndNode.Attributes["totalflag"] == null)
                                                         {
-                                                            printElement.Draw(g, num4, "");
+                                                            printElement.Draw(g, locationY, "");
                                                         }
-                                                        else if (xmlNode3.Attributes["totalflag"].Value != "true")
+                                                        else if (reportEndNode.Attributes["totalflag"].Value != "true")
                                                         {
-                                                            printElement.Draw(g, num4, "");
+                                                            printElement.Draw(g, locationY, "");
                                                         }
                                                         else
                                                         {
-                                                            text = xmlNode3.Attributes["totaltype"].InnerText.Trim();
-                                                            num12 = Convert.ToInt32(xmlNode3.Attributes["totallinename"].InnerText);
-                                                            num13 = Convert.ToInt32(xmlNode3.Attributes["operatorlinename"].InnerText);
-                                                            text2 = xmlNode3.Attributes["operator"].InnerText;
-                                                            string operateValue = xmlNode3.Attributes["operatevalue"].InnerText;
-                                                            array = operateValue.Split(new char[]
+                                                            totalType = reportEndNode.Attributes["totaltype"].InnerText.Trim();
+                                                            totalColumnIndex = Convert.ToInt32(reportEndNode.Attributes["totallinename"].InnerText);
+                                                            operatorColumnIndex = Convert.ToInt32(reportEndNode.Attributes["operatorlinename"].InnerText);
+                                                            totalOperator = reportEndNode.Attributes["operator"].InnerText;
+                                                            string operateValue = reportEndNode.Attributes["operatevalue"].InnerText;
+                                                            operateValues = operateValue.Split(new char[]
                                                             {
                                                                 '|'
                                                             });
-                                                            flag4 = false;
-                                                            num11 = 0m;
+                                                            rowMatches = false;
+                                                            total = 0m;
                                                             // Report totals scan every table row. A "="
                                                             // condition matches when the value equals any of the
                                                             // '|'-separated values; a "<>" condition matches
@@ -443,65 +441,65 @@ namespace ObteRio.Print
                                                             for (int i = 0; i < this.doc["root"]["reporttable"]["table"].ChildNodes.Count; i++)
                                                             {
                                                                 XmlNode rowNode = this.doc["root"]["reporttable"]["table"].ChildNodes[i];
-                                                                if (text2 == "=")
+                                                                if (totalOperator == "=")
                                                                 {
-                                                                    foreach (string value in array)
+                                                                    foreach (string value in operateValues)
                                                                     {
-                                                                        if (rowNode.ChildNodes[num13].InnerText.Trim() == value)
+                                                                        if (rowNode.ChildNodes[operatorColumnIndex].InnerText.Trim() == value)
                                                                         {
-                                                                            flag4 = true;
-                                                                            if (text == "sum")
+                                                                            rowMatches = true;
+                                                                            if (totalType == "sum")
                                                                             {
-                                                                                // number keeps its last value between rows and is
+                                                                                // rowValue keeps its last value between rows and is
                                                                                 // only added when the row matches, so the reset of
-                                                                                // flag4 inside the loop is what keeps rows from
+                                                                                // rowMatches inside the loop is what keeps rows from
                                                                                 // being counted twice.
-                                                                                number = this.GetNumberFromString(rowNode.ChildNodes[num12].InnerText.Trim());
+                                                                                rowValue = this.GetNumberFromString(rowNode.ChildNodes[totalColumnIndex].InnerText.Trim());
                                                                             }
                                                                             break;
                                                                         }
-                                                                        flag4 = false;
+                                                                        rowMatches = false;
                                                                     }
                                                                 }
-                                                                else if (text2 == "<>")
+                                                                else if (totalOperator == "<>")
                                                                 {
-                                                                    foreach (string value in array)
+                                                                    foreach (string value in operateValues)
                                                                     {
-                                                                        if (rowNode.ChildNodes[num13].InnerText.Trim() != value)
+                                                                        if (rowNode.ChildNodes[operatorColumnIndex].InnerText.Trim() != value)
                                                                         {
-                                                                            flag4 = true;
-                                                                            if (text == "sum")
+                                                                            rowMatches = true;
+                                                                            if (totalType == "sum")
                                                                             {
-                                                                                number = this.GetNumberFromString(rowNode.ChildNodes[num12].InnerText.Trim());
+                                                                                rowValue = this.GetNumberFromString(rowNode.ChildNodes[totalColumnIndex].InnerText.Trim());
                                                                             }
                                                                             break;
                                                                         }
-                                                                        flag4 = false;
+                                                                        rowMatches = false;
                                                                     }
                                                                 }
-                                                                if (flag4)
+                                                                if (rowMatches)
                                                                 {
-                                                                    if (text == "sum")
+                                                                    if (totalType == "sum")
                                                                     {
-                                                                        num11 += number;
+                                                                        total += rowValue;
                                                                     }
-                                                                    else if (text == "count")
+                                                                    else if (totalType == "count")
                                                                     {
-                                                                        num11 += 1m;
+                                                                        total += 1m;
                                                                     }
                                                                 }
                                                             }
-                                                            printElement.Draw(g, num4, num11.ToString());
+                                                            printElement.Draw(g, locationY, total.ToString());
                                                         }
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    num7 = 0f;
+                                                    reportEndHeight = 0f;
                                                 }
-                                                if (!flag3 && !flag)
+                                                if (!reportEndFits && !hasMorePages)
                                                 {
-                                                    flag = true;
+                                                    hasMorePages = true;
                                                 }
                                             }
                                         }
@@ -509,133 +507,133 @@ namespace ObteRio.Print
                                         {
                                             // The page end sits right after the table's height on
                                             // this page, not at the bottom edge of the paper.
-                                            num4 = num + num2 + num3;
-                                            foreach (XmlNode xmlNode4 in xmlNode2.ChildNodes)
+                                            locationY = reportHeadHeight + pageHeadHeight + tableHeight;
+                                            foreach (XmlNode pageEndNode in sectionNode.ChildNodes)
                                             {
-                                                printElement = new Text(xmlNode4);
-                                                if (xmlNode4.Attributes["totalflag"] == null)
+                                                printElement = new Text(pageEndNode);
+                                                if (pageEndNode.Attributes["totalflag"] == null)
                                                 {
-                                                    printElement.Draw(g, num4, "");
+                                                    printElement.Draw(g, locationY, "");
                                                 }
-                                                else if (xmlNode4.Attributes["totalflag"].Value != "true")
+                                                else if (pageEndNode.Attributes["totalflag"].Value != "true")
                                                 {
-                                                    printElement.Draw(g, num4, "");
+                                                    printElement.Draw(g, locationY, "");
                                                 }
                                                 else
                                                 {
-                                                    text = xmlNode4.Attributes["totaltype"].InnerText.Trim();
-                                                    num12 = Convert.ToInt32(xmlNode4.Attributes["totallinename"].InnerText);
-                                                    num13 = Convert.ToInt32(xmlNode4.Attributes["operatorlinename"].InnerText);
-                                                    text2 = xmlNode4.Attributes["operator"].InnerText;
-                                                    string innerText2 = xmlNode4.Attributes["operatevalue"].InnerText;
-                                                    array = innerText2.Split(new char[]
+                                                    totalType = pageEndNode.Attributes["totaltype"].InnerText.Trim();
+                                                    totalColumnIndex = Convert.ToInt32(pageEndNode.Attributes["totallinename"].InnerText);
+                                                    operatorColumnIndex = Convert.ToInt32(pageEndNode.Attributes["operatorlinename"].InnerText);
+                                                    totalOperator = pageEndNode.Attributes["operator"].InnerText;
+                                                    string operateValue = pageEndNode.Attributes["operatevalue"].InnerText;
+                                                    operateValues = operateValue.Split(new char[]
                                                     {
                                                         '|'
                                                     });
-                                                    flag4 = false;
-                                                    num11 = 0m;
+                                                    rowMatches = false;
+                                                    total = 0m;
                                                     // Page totals cover only the rows drawn on this
                                                     // page, from the Table.count value before drawing
-                                                    // (num10) up to count2.
-                                                    for (int i = num10; i < count2; i++)
+                                                    // (firstRowIndex) up to endRowIndex.
+                                                    for (int i = firstRowIndex; i < endRowIndex; i++)
                                                     {
-                                                        XmlNode xmlNode5 = this.doc["root"]["reporttable"]["table"].ChildNodes[i];
-                                                        string a = text2;
+                                                        XmlNode rowNode = this.doc["root"]["reporttable"]["table"].ChildNodes[i];
+                                                        string a = totalOperator;
                                                         if (a != null)
                                                         {
                                                             if (a == "=")
                                                             {
-                                                                string[] array2 = array;
+                                                                string[] array2 = operateValues;
                                                                 for (int j = 0; j < array2.Length; j++)
                                                                 {
                                                                     string b = array2[j];
-                                                                    if (xmlNode5.ChildNodes[num13].InnerText.Trim() == b)
+                                                                    if (rowNode.ChildNodes[operatorColumnIndex].InnerText.Trim() == b)
                                                                     {
-                                                                        flag4 = true;
-                                                                        if (text == "sum")
+                                                                        rowMatches = true;
+                                                                        if (totalType == "sum")
                                                                         {
-                                                                            number = this.GetNumberFromString(xmlNode5.ChildNodes[num12].InnerText.Trim());
+                                                                            rowValue = this.GetNumberFromString(rowNode.ChildNodes[totalColumnIndex].InnerText.Trim());
                                                                         }
                                                                         break;
                                                                     }
-                                                                    flag4 = false;
+                                                                    rowMatches = false;
                                                                 }
                                                             }
                                                             else if (a == "<>")
                                                             {
-                                                                string[] array3 = array;
+                                                                string[] array3 = operateValues;
                                                                 for (int k = 0; k < array3.Length; k++)
                                                                 {
                                                                     string b2 = array3[k];
-                                                                    if (xmlNode5.ChildNodes[num13].InnerText.Trim() != b2)
+                                                                    if (rowNode.ChildNodes[operatorColumnIndex].InnerText.Trim() != b2)
                                                                     {
-                                                                        flag4 = true;
-                                                                        if (text == "sum")
+                                                                        rowMatches = true;
+                                                                        if (totalType == "sum")
                                                                         {
-                                                                            number = this.GetNumberFromString(xmlNode5.ChildNodes[num12].InnerText.Trim());
+                                                                            rowValue = this.GetNumberFromString(rowNode.ChildNodes[totalColumnIndex].InnerText.Trim());
                                                                         }
                                                                         break;
                                                                     }
-                                                                    flag4 = false;
+                                                                    rowMatches = false;
                                                                 }
                                                             }
                                                         }
-                                                        if (flag4)
+                                                        if (rowMatches)
                                                         {
-                                                            string text3 = text;
+                                                            string text3 = totalType;
                                                             if (text3 != null)
                                                             {
                                                                 if (text3 == "sum")
                                                                 {
-                                                                    num11 += number;
+                                                                    total += rowValue;
                                                                 }
                                                                 else if (text3 == "count")
                                                                 {
-                                                                    num11 += 1m;
+                                                                    total += 1m;
                                                                 }
                                                             }
                                                         }
                                                     }
-                                                    printElement.Draw(g, num4, num11.ToString());
+                                                    printElement.Draw(g, locationY, total.ToString());
                                                 }
                                             }
                                         }
                                     }
                                     else if (this.TableNotEnd)
                                     {
-                                        printElement = new Table(xmlNode2);
-                                        num4 = num + num2;
+                                        printElement = new Table(sectionNode);
+                                        locationY = reportHeadHeight + pageHeadHeight;
                                         // Table.count is static and read before and after Draw, so
                                         // it gives the range of rows printed on this page; zero
                                         // after Draw is taken to mean all rows.
-                                        num10 = Table.count;
+                                        firstRowIndex = Table.count;
                                         // Draw returns true while more rows remain and, through
-                                        // ref, may shrink num3 to the height it actually used.
-                                        flag = printElement.Draw(g, num4, ref num3);
+                                        // ref, may shrink tableHeight to the height it actually used.
+                                        hasMorePages = printElement.Draw(g, locationY, ref tableHeight);
                                         if (Table.count != 0)
                                         {
-                                            count2 = Table.count;
+                                            endRowIndex = Table.count;
                                         }
                                         else
                                         {
-                                            count2 = xmlNode2.ChildNodes.Count;
+                                            endRowIndex = sectionNode.ChildNodes.Count;
                                         }
-                                        this.TableNotEnd = flag;
+                                        this.TableNotEnd = hasMorePages;
                                     }
                                 }
                                 else
                                 {
-                                    foreach (XmlNode headNode in xmlNode2.ChildNodes)
+                                    foreach (XmlNode headNode in sectionNode.ChildNodes)
                                     {
                                         printElement = new Text(headNode);
-                                        num4 = num;
-                                        printElement.Draw(g, num4, "");
+                                        locationY = reportHeadHeight;
+                                        printElement.Draw(g, locationY, "");
                                     }
                                 }
                             }
-                            else if (flag2)
+                            else if (printReportHead)
                             {
-                                foreach (XmlNode reportHeadNode in xmlNode2.ChildNodes)
+                                foreach (XmlNode reportHeadNode in sectionNode.ChildNodes)
                                 {
                                     printElement = new Text(reportHeadNode);
                                     printElement.Draw(g, 0f, "");
@@ -662,11 +660,11 @@ namespace ObteRio.Print
                 }
                 // The counter only advances when another page follows, so after the last page it
                 // holds the final page number.
-                if (flag)
+                if (hasMorePages)
                 {
                     Pages++;
                 }
-                ev.HasMorePages = flag;
+                ev.HasMorePages = hasMorePages;
             }
         }
 
