@@ -251,7 +251,7 @@ namespace ObteRio.Print
             // Throws if doc has no root element; a missing pagesetting node just leaves the
             // printer defaults as they are.
             XmlNode xmlNode = this.doc["root"]["pagesetting"];
-            if (!(xmlNode == null))
+            if (xmlNode != null)
             {
                 this.printDocument1.DefaultPageSettings.Landscape = bool.Parse(xmlNode["Landscape"].InnerText);
                 string innerText = xmlNode["paperkind"].InnerText;
@@ -308,33 +308,33 @@ namespace ObteRio.Print
             // The reporttable y attribute is taken as the full usable page height. For example,
             // 1000 minus a report head of 100, a page head of 50 and a page end of 40 leaves 810
             // for the table.
-            pageHeight = (float)Convert.ToInt32(this.doc["root"]["reporttable"].Attributes["y"].InnerText.Trim());
+            pageHeight = Convert.ToInt32(this.doc["root"]["reporttable"].Attributes["y"].InnerText.Trim());
             foreach (XmlNode sectionNode in this.doc["root"]["reporttable"].ChildNodes)
             {
                 string name = sectionNode.Name;
                 if (name != null)
                 {
-                    if (!(name == "ReportHead"))
+                    if (name != "ReportHead")
                     {
-                        if (!(name == "PageHead"))
+                        if (name != "PageHead")
                         {
-                            if (!(name == "table"))
+                            if (name != "table")
                             {
-                                if (!(name == "ReportEnd"))
+                                if (name != "ReportEnd")
                                 {
                                     if (name == "PageEnd")
                                     {
-                                        pageEndHeight = (float)Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
+                                        pageEndHeight = Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
                                     }
                                 }
                                 else
                                 {
-                                    reportEndHeight = (float)Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
+                                    reportEndHeight = Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
                                 }
                             }
                             else if (this.TableNotEnd)
                             {
-                                templateTableHeight = (float)Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
+                                templateTableHeight = Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
                             }
                             else
                             {
@@ -343,12 +343,12 @@ namespace ObteRio.Print
                         }
                         else
                         {
-                            pageHeadHeight = (float)Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
+                            pageHeadHeight = Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
                         }
                     }
                     else if (Pages == 1)
                     {
-                        reportHeadHeight = (float)Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
+                        reportHeadHeight = Convert.ToInt32(sectionNode.Attributes["y"].InnerText.Trim());
                         printReportHead = true;
                     }
                     else
@@ -387,13 +387,13 @@ namespace ObteRio.Print
                         string name = sectionNode.Name;
                         if (name != null)
                         {
-                            if (!(name == "ReportHead"))
+                            if (name != "ReportHead")
                             {
-                                if (!(name == "PageHead"))
+                                if (name != "PageHead")
                                 {
-                                    if (!(name == "table"))
+                                    if (name != "table")
                                     {
-                                        if (!(name == "PageEnd"))
+                                        if (name != "PageEnd")
                                         {
                                             if (name == "ReportEnd")
                                             {
@@ -538,59 +538,47 @@ namespace ObteRio.Print
                                                     for (int i = firstRowIndex; i < endRowIndex; i++)
                                                     {
                                                         XmlNode rowNode = this.doc["root"]["reporttable"]["table"].ChildNodes[i];
-                                                        string a = totalOperator;
-                                                        if (a != null)
+                                                        if (totalOperator == "=")
                                                         {
-                                                            if (a == "=")
+                                                            foreach (string value in operateValues)
                                                             {
-                                                                string[] array2 = operateValues;
-                                                                for (int j = 0; j < array2.Length; j++)
+                                                                if (rowNode.ChildNodes[operatorColumnIndex].InnerText.Trim() == value)
                                                                 {
-                                                                    string b = array2[j];
-                                                                    if (rowNode.ChildNodes[operatorColumnIndex].InnerText.Trim() == b)
+                                                                    rowMatches = true;
+                                                                    if (totalType == "sum")
                                                                     {
-                                                                        rowMatches = true;
-                                                                        if (totalType == "sum")
-                                                                        {
-                                                                            rowValue = this.GetNumberFromString(rowNode.ChildNodes[totalColumnIndex].InnerText.Trim());
-                                                                        }
-                                                                        break;
+                                                                        rowValue = this.GetNumberFromString(rowNode.ChildNodes[totalColumnIndex].InnerText.Trim());
                                                                     }
-                                                                    rowMatches = false;
+                                                                    break;
                                                                 }
+                                                                rowMatches = false;
                                                             }
-                                                            else if (a == "<>")
+                                                        }
+                                                        else if (totalOperator == "<>")
+                                                        {
+                                                            foreach (string value in operateValues)
                                                             {
-                                                                string[] array3 = operateValues;
-                                                                for (int k = 0; k < array3.Length; k++)
+                                                                if (rowNode.ChildNodes[operatorColumnIndex].InnerText.Trim() != value)
                                                                 {
-                                                                    string b2 = array3[k];
-                                                                    if (rowNode.ChildNodes[operatorColumnIndex].InnerText.Trim() != b2)
+                                                                    rowMatches = true;
+                                                                    if (totalType == "sum")
                                                                     {
-                                                                        rowMatches = true;
-                                                                        if (totalType == "sum")
-                                                                        {
-                                                                            rowValue = this.GetNumberFromString(rowNode.ChildNodes[totalColumnIndex].InnerText.Trim());
-                                                                        }
-                                                                        break;
+                                                                        rowValue = this.GetNumberFromString(rowNode.ChildNodes[totalColumnIndex].InnerText.Trim());
                                                                     }
-                                                                    rowMatches = false;
+                                                                    break;
                                                                 }
+                                                                rowMatches = false;
                                                             }
                                                         }
                                                         if (rowMatches)
                                                         {
-                                                            string text3 = totalType;
-                                                            if (text3 != null)
+                                                            if (totalType == "sum")
                                                             {
-                                                                if (text3 == "sum")
-                                                                {
-                                                                    total += rowValue;
-                                                                }
-                                                                else if (text3 == "count")
-                                                                {
-                                                                    total += 1m;
-                                                                }
+                                                                total += rowValue;
+                                                            }
+                                                            else if (totalType == "count")
+                                                            {
+                                                                total += 1m;
                                                             }
                                                         }
                                                     }
@@ -654,7 +642,7 @@ namespace ObteRio.Print
                     Brush brush = new SolidBrush(Color.Black);
                     // The page number is placed about 30 units left of the margin centre and 60
                     // units above the bottom of the page.
-                    g.DrawString("PAGE: " + Pages.ToString(), font, brush, (float)(ev.MarginBounds.Width / 2 + ev.MarginBounds.Left - 30), (float)(ev.PageBounds.Height - 60));
+                    g.DrawString("PAGE: " + Pages.ToString(), font, brush, ev.MarginBounds.Width / 2 + ev.MarginBounds.Left - 30, ev.PageBounds.Height - 60);
                     font.Dispose();
                     brush.Dispose();
                 }

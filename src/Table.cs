@@ -23,7 +23,6 @@ namespace ObteRio.Print
             int TRcount = 0;
             XmlNode tr;
             int x = int.Parse(table.Attributes["x"].InnerText);
-            int x1 = x;
 
             Pen pen = new Pen(Color.FromName(table.Attributes["bordercolor"].InnerText), float.Parse(table.Attributes["border"].InnerText));
             // A border width of 0 turns off all grid lines; the pen is set to null rather than
@@ -71,7 +70,7 @@ namespace ObteRio.Print
                     height = int.Parse(tr.Attributes["height"].InnerText);
                 }
 
-                DrawTR(x1, LocationY, tr, pen, g);
+                DrawTR(x, LocationY, tr, pen, g);
 
                 LocationY += height;
 
@@ -89,7 +88,6 @@ namespace ObteRio.Print
 
             if (pen != null)
                 pen.Dispose();
-            x1 = x;
 
             //如果还有剩下的行
             bool ll = false;
