@@ -62,7 +62,7 @@ namespace ObteRio.Print
         /// <summary>
         /// 语言版本
         /// </summary>
-        private LanguageVersion strLanguage = LanguageVersion.SimpleChinese;
+        private LanguageVersion language = LanguageVersion.SimpleChinese;
         /// <summary>
         /// 是否有页码
         /// </summary>
@@ -224,11 +224,11 @@ namespace ObteRio.Print
 
         private void PrintControl_Load(object sender, EventArgs e)
         {
-            strLanguage = (LanguageVersion)Velvelin.Face.SystemUserLogin.LoginInfo.LoginEntity.Language;
-            btnPageSetting.Text = CGetDescription.GetFaceTextDescription("FrmDepartPrint_PageSetting", strLanguage);
-            btnPreview.Text = CGetDescription.GetFaceTextDescription("FrmDepartPrint_Preview", strLanguage);
-            btnPrint.Text = CGetDescription.GetFaceTextDescription("FrmDepartPrint_Print", strLanguage);
-            BtnOutput.Text = CGetDescription.GetFaceTextDescription("FrmDepartPrint_Output", strLanguage);
+            language = (LanguageVersion)LoginInfo.LoginEntity.Language;
+            btnPageSetting.Text = CGetDescription.GetFaceTextDescription("FrmDepartPrint_PageSetting", language);
+            btnPreview.Text = CGetDescription.GetFaceTextDescription("FrmDepartPrint_Preview", language);
+            btnPrint.Text = CGetDescription.GetFaceTextDescription("FrmDepartPrint_Print", language);
+            BtnOutput.Text = CGetDescription.GetFaceTextDescription("FrmDepartPrint_Output", language);
             // Only when CustomPageSize is set does the template's pagesetting node override the
             // printer's default page settings.
             if (this.CustomPageSize == true)
@@ -250,27 +250,27 @@ namespace ObteRio.Print
         {
             // Throws if doc has no root element; a missing pagesetting node just leaves the
             // printer defaults as they are.
-            XmlNode xmlNode = this.doc["root"]["pagesetting"];
-            if (xmlNode != null)
+            XmlNode pageSetting = this.doc["root"]["pagesetting"];
+            if (pageSetting != null)
             {
-                this.printDocument1.DefaultPageSettings.Landscape = bool.Parse(xmlNode["Landscape"].InnerText);
-                string innerText = xmlNode["paperkind"].InnerText;
-                bool flag = false;
+                this.printDocument1.DefaultPageSettings.Landscape = bool.Parse(pageSetting["Landscape"].InnerText);
+                string paperName = pageSetting["paperkind"].InnerText;
+                bool paperFound = false;
                 // Matches the template's paper name exactly against the printer's paper list; if
                 // several match, the last one wins.
                 foreach (PaperSize paperSize in this.printDocument1.PrinterSettings.PaperSizes)
                 {
-                    if (innerText == paperSize.PaperName)
+                    if (paperName == paperSize.PaperName)
                     {
                         this.printDocument1.DefaultPageSettings.PaperSize = paperSize;
-                        flag = true;
+                        paperFound = true;
                     }
                 }
                 // No named paper matched, so a custom size is built from paperwidth and
                 // paperheight, in hundredths of an inch as PaperSize expects.
-                if (!flag)
+                if (!paperFound)
                 {
-                    this.printDocument1.DefaultPageSettings.PaperSize = new PaperSize("Custom", int.Parse(xmlNode["paperwidth"].InnerText), int.Parse(xmlNode["paperheight"].InnerText));
+                    this.printDocument1.DefaultPageSettings.PaperSize = new PaperSize("Custom", int.Parse(pageSetting["paperwidth"].InnerText), int.Parse(pageSetting["paperheight"].InnerText));
                 }
             }
         }
@@ -693,7 +693,7 @@ namespace ObteRio.Print
                 }
                 if (!this.printDocument1.PrinterSettings.IsValid)
                 {
-                    MessageBox.Show(CGetDescription.GetFaceTextDescription("FrmDepartPrint_NotFoundPrinter", this.strLanguage));
+                    MessageBox.Show(CGetDescription.GetFaceTextDescription("FrmDepartPrint_NotFoundPrinter", this.language));
                 }
                 else
                 {
@@ -764,20 +764,20 @@ namespace ObteRio.Print
         /// </summary>
         private decimal GetNumberFromString(string InputString)
         {
-            string text = "0123456789.";
-            string text2 = "";
+            string digits = "0123456789.";
+            string numberText = "";
             for (int i = 0; i < InputString.Length; i++)
             {
-                if (text.IndexOf(InputString.Substring(i, 1)) != -1)
+                if (digits.IndexOf(InputString.Substring(i, 1)) != -1)
                 {
-                    text2 += InputString.Substring(i, 1);
+                    numberText += InputString.Substring(i, 1);
                 }
                 else
                 {
                     break;
                 }
             }
-            return Convert.ToDecimal(text2);
+            return Convert.ToDecimal(numberText);
         }
 	}
 }

@@ -19,7 +19,7 @@ namespace ObteRio.Print
         public  override  bool Draw(Graphics g, float LocationY,ref float TableHeight)
         {
             //计算总长度
-            float a = 0;
+            float totalHeight = 0;
             int TRcount = 0;
             XmlNode tr;
             int x = int.Parse(table.Attributes["x"].InnerText);
@@ -75,14 +75,14 @@ namespace ObteRio.Print
                 LocationY += height;
 
                 count++;
-                a +=height;
+                totalHeight += height;
 
                 if (count >= table.ChildNodes.Count)
                     break;
                 // Stops once accumulated row heights reach the available height, even if the
                 // estimated count is not used up, so mixed row heights may end early or overshoot
                 // by one row.
-                if (a >= TableHeight)
+                if (totalHeight >= TableHeight)
                     break;
             }
 
@@ -90,25 +90,25 @@ namespace ObteRio.Print
                 pen.Dispose();
 
             //如果还有剩下的行
-            bool ll = false;
+            bool hasMoreRows = false;
             if (count < table.ChildNodes.Count)
             {
-                ll = true;
+                hasMoreRows = true;
             }
             else
             {
                 // All rows printed: the shared index is reset so the next Draw starts from the
                 // first row again.
                 count = 0;
-                ll = false;
+                hasMoreRows = false;
             }
 
             // On return TableHeight holds the height actually used on this page, not the space
             // that was offered.
-            TableHeight = a;
+            TableHeight = totalHeight;
 
             // True means rows remain and the caller should continue the table on another page.
-            return ll;
+            return hasMoreRows;
         }
 
         //画明细第一行的顶部横线
